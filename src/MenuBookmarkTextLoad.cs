@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DefineSeName;
-using DefineBgmName;
-using DefineFlagName;
-using UtilityOperator;
 
 public class MenuBookmarkTextLoad
 {

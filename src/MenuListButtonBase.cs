@@ -2,10 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DefineSeName;
-using DefineBgmName;
-using DefineFlagName;
-using UtilityOperator;
 
 public class MenuListButtonBase : MonoBehaviour
 {

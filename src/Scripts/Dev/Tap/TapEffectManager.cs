@@ -125,7 +125,7 @@ public class TapEffectManager : BaseSingleton<TapEffectManager>
         if (Input.GetMouseButton(0))
         {
             //ゲームシーンならエフェクトの見た目が変わる
-            if (SceneManager.GetActiveScene().name == "Game" && BaseSingleton<EffectHeartbeatManager>.Instance != null && !BaseSingleton<EffectHeartbeatManager>.Instance.m_isDead)
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game" && BaseSingleton<EffectHeartbeatManager>.Instance != null && !BaseSingleton<EffectHeartbeatManager>.Instance.m_isDead)
             {
                 if (isStop)
                 {
@@ -211,7 +211,7 @@ public class TapEffectManager : BaseSingleton<TapEffectManager>
 					break;
                 case TouchPhase.Stationary:   
                     //ゲームシーンならエフェクトの見た目が変わる
-                    if (SceneManager.GetActiveScene().name == "Game")
+                    if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game")
 					{
                         if (m_isInGameCircle)
 						{

@@ -32,7 +32,7 @@ public class TitleLogo : MonoBehaviour
             }
             yield return 0;
         }
-        m_alpha = fadeType_ == UtilityFade.FadeType.FADE_IN ? DefineUtility.ALPHA_MAX : DefineUtility.ALPHA_MIN;
+        m_alpha = fadeType_ == UtilityFade.FadeType.FADE_IN ? UtilityFade.ALPHA_MAX : UtilityFade.ALPHA_MIN;
         m_logoTitle.color = new Color(m_logoTitle.color.r, m_logoTitle.color.g, m_logoTitle.color.b, m_alpha);
         if (is125LogoView_) {
             m_logo125.color = new Color(m_logo125.color.r, m_logo125.color.g, m_logo125.color.b, m_alpha);

@@ -27,7 +27,7 @@ public class TitleStartProduction : MonoBehaviour
         m_noiseUITween.m_tweenTime = TitleManager.Instance.m_masterData.NOISE_UI_TWEEN_TIME;
 
         //! フェードの透明度を初期化する
-        FadeManager.Instance.SetAlpha(DefineUtility.ALPHA_MIN);
+        FadeManager.Instance.SetAlpha(UtilityFade.ALPHA_MIN);
     }
 
     /// <summary>
@@ -46,10 +46,10 @@ public class TitleStartProduction : MonoBehaviour
     /// 最初の起動時の演出の更新
     /// </summary>
     private IEnumerator ProdcutionUpdateFirstLaunch() {
-        m_alpha = DefineUtility.ALPHA_MIN;
+        m_alpha = UtilityFade.ALPHA_MIN;
         m_groupFakeUI.gameObject.SetActive(true);
         Fotter.Instance.SetEnable(false);
-        Fotter.Instance.SetAlpha(DefineUtility.ALPHA_MIN);
+        Fotter.Instance.SetAlpha(UtilityFade.ALPHA_MIN);
         Fotter.Instance.gameObject.SetActive(true);
 
         while (!UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_IN, TitleManager.Instance.m_masterData.FAKE_UI_FADE_TIME, ref m_alpha)) {
@@ -57,8 +57,8 @@ public class TitleStartProduction : MonoBehaviour
             Fotter.Instance.SetAlpha(m_alpha);
             yield return 0;
         }
-        Fotter.Instance.SetAlpha(DefineUtility.ALPHA_MAX);
-        m_groupFakeUI.alpha = DefineUtility.ALPHA_MAX;
+        Fotter.Instance.SetAlpha(UtilityFade.ALPHA_MAX);
+        m_groupFakeUI.alpha = UtilityFade.ALPHA_MAX;
         yield return new WaitForSeconds(TitleManager.Instance.m_masterData.FAKE_UI_VIEW_TIME);
 
         yield return StartCoroutine(NoiseEffectFade(TitleManager.Instance.m_masterData.NOISE_FADE_TIME_FIRST_LUNCH, TitleManager.Instance.m_masterData.NOISE_UI_VIEW_TIME_FIRST_LUNCH, true));
@@ -68,14 +68,14 @@ public class TitleStartProduction : MonoBehaviour
     /// 通常の起動時の演出の更新
     /// </summary>
     private IEnumerator ProdcutionUpdate() {
-        m_alpha = DefineUtility.ALPHA_MIN;
-        Fotter.Instance.SetAlpha(DefineUtility.ALPHA_MIN);
+        m_alpha = UtilityFade.ALPHA_MIN;
+        Fotter.Instance.SetAlpha(UtilityFade.ALPHA_MIN);
         Fotter.Instance.gameObject.SetActive(true);
         while (!UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_IN, TitleManager.Instance.m_masterData.FAKE_UI_FADE_TIME, ref m_alpha)) {
             Fotter.Instance.SetAlpha(m_alpha);
             yield return 0;
         }
-        Fotter.Instance.SetAlpha(DefineUtility.ALPHA_MAX);
+        Fotter.Instance.SetAlpha(UtilityFade.ALPHA_MAX);
 
         yield return StartCoroutine(NoiseEffectFade(TitleManager.Instance.m_masterData.NOISE_FADE_TIME, TitleManager.Instance.m_masterData.NOISE_UI_VIEW_TIME, false));
     }
@@ -91,20 +91,20 @@ public class TitleStartProduction : MonoBehaviour
         FadeManager.Instance.SetBGAlpha(0f);
         FadeManager.Instance.gameObject.SetActive(true);
         SoundManager.Instance.LaunchNoiseFadeIn();
-        m_alpha = DefineUtility.ALPHA_MIN;
+        m_alpha = UtilityFade.ALPHA_MIN;
         m_groupNoiseBG.gameObject.SetActive(true);
         m_groupNoiseUI.gameObject.SetActive(true);
         while (!UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_IN, noiseFadeTime_, ref m_alpha)) {
             FadeManager.Instance.SetAlpha(m_alpha >= FadeManager.Instance.m_masterData.FADE_ALPHA_MAX ? FadeManager.Instance.m_masterData.FADE_ALPHA_MAX : m_alpha);
             m_groupNoiseBG.alpha = m_alpha;
             m_groupNoiseUI.alpha = m_alpha;
-            SoundManager.Instance.SetVoiceVolume(DefineUtility.ALPHA_MAX - m_alpha);
+            SoundManager.Instance.SetVoiceVolume(UtilityFade.ALPHA_MAX - m_alpha);
             yield return 0;
         }
         SoundManager.Instance.SetVoiceVolume(0f);
         m_noiseUIViewFrame = 0f;
-        m_groupNoiseUI.alpha = DefineUtility.ALPHA_MAX;
-        m_noiseUITween.m_alpha = DefineUtility.ALPHA_MAX;
+        m_groupNoiseUI.alpha = UtilityFade.ALPHA_MAX;
+        m_noiseUITween.m_alpha = UtilityFade.ALPHA_MAX;
         m_noiseUITween.StartTween();
 
         while (m_noiseUIViewFrame <= noiseUIViewTime_) {

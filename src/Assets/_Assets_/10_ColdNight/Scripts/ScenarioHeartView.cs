@@ -47,7 +47,7 @@ public class ScenarioHeartView : MonoBehaviour
 	private IEnumerator HeartViewFadeUpdate( UtilityFade.FadeType fadeType_ )
 	{
 		// フェードの最初アルファを0にしておく.
-		m_alpha = ( fadeType_ == UtilityFade.FadeType.FadeIn ) ? 0f : FADE_ALPHA_MAX;
+		m_alpha = ( fadeType_ == UtilityFade.FadeType.FADE_IN ) ? 0f : FADE_ALPHA_MAX;
 
 		while ( UtilityFade.UpdateAlpha(
 			fadeType_,
@@ -61,7 +61,7 @@ public class ScenarioHeartView : MonoBehaviour
 		}
 
 		// イン（0）->（ FADE_TIME_MAX ）、アウト（ FADE_TIME_MAX ）->（0）
-		m_alpha = ( fadeType_ == UtilityFade.FadeType.FadeIn ) ? FADE_ALPHA_MAX : 0f;
+		m_alpha = ( fadeType_ == UtilityFade.FadeType.FADE_IN ) ? FADE_ALPHA_MAX : 0f;
 		m_canvasGroup.alpha = m_alpha;
 	}
 

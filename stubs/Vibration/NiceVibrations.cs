@@ -1,0 +1,34 @@
+// NiceVibrations（端末の振動）の代替（スタンドイン）：振動を出力するだけ
+using UnityStandIn;
+
+namespace MoreMountains.NiceVibrations
+{
+    /// <summary> 振動の種類 </summary>
+    public enum HapticTypes
+    {
+        /// <summary> 選択 </summary>
+        Selection,
+        /// <summary> 成功 </summary>
+        Success,
+        /// <summary> 警告 </summary>
+        Warning,
+        /// <summary> 失敗 </summary>
+        Failure,
+        /// <summary> 軽い衝撃 </summary>
+        LightImpact,
+        /// <summary> 中くらいの衝撃 </summary>
+        MediumImpact,
+        /// <summary> 重い衝撃 </summary>
+        HeavyImpact,
+    }
+
+    /// <summary> 振動の管理 </summary>
+    public static class MMVibrationManager
+    {
+        /// <summary> 振動させる </summary>
+        public static void Haptic(HapticTypes type_)
+        {
+            Host.Print("~ vibrate " + type_);
+        }
+    }
+}
