@@ -32,6 +32,19 @@ namespace Tests
             }
         }
 
+        /// <summary> 保存データを作ってからシーンを開始 </summary>
+        protected static void Start(string scene_, System.Action<LocalSaveData.SaveData> setup_ = null)
+        {
+            LocalSaveData.Load();
+            LocalSaveData.IAPLoad();
+            if (setup_ != null)
+            {
+                setup_(LocalSaveData.m_data);
+                LocalSaveData.Save();
+            }
+            Host.LoadScene(scene_);
+        }
+
         /// <summary> コマンドを順に実行 </summary>
         protected static void Run(params string[] lines_)
         {
