@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using ColdNightPlayer;
 using UnityStandIn;
+using Xunit;
 
 namespace Tests
 {
@@ -43,6 +44,47 @@ namespace Tests
                 LocalSaveData.Save();
             }
             Host.LoadScene(scene_);
+        }
+
+        /// <summary> ゲームシーンをルート（空ならつづき）から開始 </summary>
+        protected static void StartGame(string route_, System.Action<LocalSaveData.SaveData> setup_ = null, bool isProduct1_ = false)
+        {
+            LocalSaveData.IAPLoad();
+            if (isProduct1_)
+            {
+                LocalSaveData.m_iapData.m_listPurchaseProduct.Add((int)LocalSaveData.ProductNo.Product1);
+                LocalSaveData.IAPSave();
+            }
+            BaseSingleton<SceneManager>.CreateInstance(true);
+            SceneManager.Instance.m_routeLabel = route_;
+            Start("Game", data_ =>
+            {
+                data_.m_langauge = "English";
+                setup_?.Invoke(data_);
+            });
+        }
+
+        /// <summary> 先頭が一致する行が count_ 回出るまでフレームを進める </summary>
+        protected static void WaitFor(string prefix_, float seconds_ = 30f, int count_ = 1)
+        {
+            for (int i = 0; i < seconds_ * 30; i++)
+            {
+                if (Printed(prefix_).Count >= count_)
+                {
+                    return;
+                }
+                Host.Frame();
+            }
+            Assert.Fail("出なかった：" + prefix_);
+        }
+
+        /// <summary> シナリオのコマンド行の番号（コメント、空行、変数を除いた順） </summary>
+        protected static int ScriptLine(string text_)
+        {
+            return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources/Texts/ScenarioScript.txt"))
+                .Select(line_ => (line_.Contains("//") ? line_.Substring(0, line_.IndexOf("//")) : line_).Replace("\t", string.Empty).Trim())
+                .Where(line_ => line_.Length > 0 && !line_.StartsWith("variable::"))
+                .ToList().FindIndex(line_ => line_.Contains(text_));
         }
 
         /// <summary> コマンドを順に実行 </summary>
