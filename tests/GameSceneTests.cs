@@ -173,6 +173,8 @@ namespace Tests
             Assert.True(SceneManager.Instance.m_isInGameUnlock);
             Run("wait 1.2");
             Assert.Equal("Menu", Host.SceneName);
+            Run("wait 2");
+            Assert.Contains("button StorePurchaseButton#1", Screen());
         }
     }
 }
