@@ -66,7 +66,12 @@ namespace Tests
         public void OptionsCycleAreSavedAndReachTheSounds()
         {
             StartMenu(data_ => { data_.m_voiceVolume = 9; data_.m_soundVolume = 10; data_.m_bgmType = 3; });
-            Run("tap Option", "wait 1");
+            Run("tap Option");
+            Assert.True(GameObject.Find("Option").transform.localScale.x > 1.05f);
+            Assert.Contains("~ vibrate LightImpact", Host.Lines);
+            Assert.Contains("♪ Sounds/SE/SE_Decision 1", Host.Lines);
+            Run("wait 1");
+            Assert.Equal(1f, GameObject.Find("Option").transform.localScale.x);
             Assert.Contains("text VibrateText: Vibration [ON]", Screen());
 
             Run("tap Vibrate", "tap VoiceVolume", "tap VoiceVolume", "tap SoundVolume", "tap BGM");

@@ -58,10 +58,12 @@ namespace Tests
         }
 
         [Fact]
-        public void LongTapAndSwipePlayTheirSounds()
+        public void TouchesShowRipplesAndPlayTheLongTapAndSwipeSounds()
         {
             Start("Title");
-            Run("wait 1", "touch 540 900");
+            Run("wait 1", "down 540 900");
+            Assert.Contains(TapEffectManager.Instance.m_listCircleEffect, effect_ => effect_.m_isUpdate && effect_.transform.localPosition.x == 540 && effect_.transform.localPosition.y == 900);
+            Run("up");
             Host.Lines.Clear();
 
             Run("touch 540 900", "down 540 900", "wait 0.2", "up");
@@ -76,6 +78,11 @@ namespace Tests
             Run("wait 1");
             Assert.Equal(0f, swip.volume);
             Assert.False(swip.isPlaying);
+
+            TapGuard guard = TapGuard.Create();
+            Assert.False(guard.gameObject.activeSelf);
+            guard.SetEnable(true);
+            Assert.True(guard.gameObject.activeInHierarchy);
         }
     }
 

@@ -103,10 +103,6 @@ namespace UnityEngine
         Once = 1,
         /// <summary> ループ </summary>
         Loop = 2,
-        /// <summary> 往復 </summary>
-        PingPong = 4,
-        /// <summary> 最後で止める </summary>
-        ClampForever = 8,
     }
 
     /// <summary>
@@ -243,9 +239,6 @@ namespace UnityEngine
             {
                 case WrapMode.Loop:
                     time = length > 0f ? time % length : 0f;
-                    break;
-                case WrapMode.PingPong:
-                    time = length > 0f ? length - Math.Abs(time % (length * 2f) - length) : 0f;
                     break;
                 default:
                     time = Math.Min(time, length);

@@ -129,8 +129,6 @@ namespace UnityEngine
     {
         /// <summary> 未接続 </summary>
         NotReachable,
-        /// <summary> 携帯回線 </summary>
-        ReachableViaCarrierDataNetwork,
         /// <summary> LAN </summary>
         ReachableViaLocalAreaNetwork,
     }

@@ -159,18 +159,12 @@ namespace UnityEngine
         /// <summary>
         /// 生成
         /// </summary>
-        public Rect(float x_, float y_, float width_, float height_)
+        public Rect(float width_, float height_)
         {
-            x = x_;
-            y = y_;
             width = width_;
             height = height_;
         }
 
-        /// <summary> 左 </summary>
-        public float x { get; }
-        /// <summary> 下 </summary>
-        public float y { get; }
         /// <summary> 幅 </summary>
         public float width { get; }
         /// <summary> 高さ </summary>

@@ -132,13 +132,6 @@ namespace UnityEngine
         private readonly RectTransform m_transform;
 
         /// <summary>
-        /// 生成
-        /// </summary>
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        /// <summary>
         /// 名前を指定して生成（シーンのルートになる）
         /// </summary>
         public GameObject(string name_) : this(name_, true)
@@ -366,16 +359,9 @@ namespace UnityEngine
         /// </summary>
         public void StopCoroutine(IEnumerator routine_)
         {
-            World.StopCoroutine(this, routine_, null);
+            World.StopCoroutine(this, routine_);
         }
 
-        /// <summary>
-        /// コルーチン停止
-        /// </summary>
-        public void StopCoroutine(Coroutine routine_)
-        {
-            World.StopCoroutine(this, null, routine_);
-        }
     }
 
     /// <summary>

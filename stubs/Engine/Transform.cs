@@ -44,14 +44,6 @@ namespace UnityEngine
         /// </summary>
         public void SetParent(Transform parent_)
         {
-            SetParent(parent_, true);
-        }
-
-        /// <summary>
-        /// 親を設定
-        /// </summary>
-        public void SetParent(Transform parent_, bool worldPositionStays_)
-        {
             bool before = gameObject.activeInHierarchy;
             if (!ReferenceEquals(m_parent, null))
             {
@@ -145,6 +137,6 @@ namespace UnityEngine
         /// <summary>
         /// 矩形（寸法から）
         /// </summary>
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect(sizeDelta.x, sizeDelta.y); } }
     }
 }

@@ -317,11 +317,11 @@ namespace UnityStandIn
             return coroutine;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner_, IEnumerator routine_, Coroutine coroutine_)
+        internal static void StopCoroutine(MonoBehaviour owner_, IEnumerator routine_)
         {
             foreach (Coroutine coroutine in s_listCoroutine.ToArray())
             {
-                if (coroutine.m_owner == owner_ && (coroutine == coroutine_ || (routine_ != null && coroutine.m_routine == routine_)))
+                if (coroutine.m_owner == owner_ && coroutine.m_routine == routine_)
                 {
                     Stop(coroutine);
                 }

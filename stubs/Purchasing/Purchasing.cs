@@ -13,8 +13,6 @@ namespace UnityEngine.Purchasing
         Consumable,
         /// <summary> 非消費型 </summary>
         NonConsumable,
-        /// <summary> 定期購入 </summary>
-        Subscription,
     }
 
     /// <summary> 購入処理の結果 </summary>

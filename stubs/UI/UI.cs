@@ -15,12 +15,6 @@ namespace UnityEngine
         UpperLeft,
         /// <summary> 中央上 </summary>
         UpperCenter,
-        /// <summary> 右上 </summary>
-        UpperRight,
-        /// <summary> 左中央 </summary>
-        MiddleLeft,
-        /// <summary> 中央 </summary>
-        MiddleCenter,
     }
 
     /// <summary>

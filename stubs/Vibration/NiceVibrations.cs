@@ -6,18 +6,8 @@ namespace MoreMountains.NiceVibrations
     /// <summary> 振動の種類 </summary>
     public enum HapticTypes
     {
-        /// <summary> 選択 </summary>
-        Selection,
-        /// <summary> 成功 </summary>
-        Success,
-        /// <summary> 警告 </summary>
-        Warning,
-        /// <summary> 失敗 </summary>
-        Failure,
         /// <summary> 軽い衝撃 </summary>
         LightImpact,
-        /// <summary> 中くらいの衝撃 </summary>
-        MediumImpact,
         /// <summary> 重い衝撃 </summary>
         HeavyImpact,
     }

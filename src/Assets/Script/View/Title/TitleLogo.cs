@@ -49,10 +49,10 @@ public class TitleLogo : MonoBehaviour
                 m_logoTitle.sprite = Resources.Load<Sprite>("Textures/Texture_TitleLogoEN");
                 break;
             case ScenarioManager.LanguageType.Traditional:
-                m_logoTitle.sprite = Resources.Load<Sprite>("Textures/Texture_TitleLogoSC");
+                m_logoTitle.sprite = Resources.Load<Sprite>("Textures/Texture_TitleLogoTC");
                 break;
             case ScenarioManager.LanguageType.Simplification:
-                m_logoTitle.sprite = Resources.Load<Sprite>("Textures/Texture_TitleLogoTC");
+                m_logoTitle.sprite = Resources.Load<Sprite>("Textures/Texture_TitleLogoSC");
                 break;
         }
     }
