@@ -276,20 +276,28 @@ namespace UnityEngine
             {
                 return 0f;
             }
-            if (time_ <= keys[0].time)
+            int index = Segment(keys.Length, i_ => keys[i_].time, time_, out float t);
+            return index == 0 ? keys[0].value : Mathf.Lerp(keys[index - 1].value, keys[index].value, t);
+        }
+
+        //! 時間を含むキーの番号（0 なら最初のキー）と前のキーからの割合
+        internal static int Segment(int count_, Func<int, float> timeOf_, float time_, out float t_)
+        {
+            t_ = 1f;
+            if (time_ <= timeOf_(0))
             {
-                return keys[0].value;
+                return 0;
             }
-            for (int i = 1; i < keys.Length; i++)
+            for (int i = 1; i < count_; i++)
             {
-                if (time_ <= keys[i].time)
+                if (time_ <= timeOf_(i))
                 {
-                    float span = keys[i].time - keys[i - 1].time;
-                    float t = span <= 0f ? 1f : (time_ - keys[i - 1].time) / span;
-                    return Mathf.Lerp(keys[i - 1].value, keys[i].value, t);
+                    float span = timeOf_(i) - timeOf_(i - 1);
+                    t_ = span <= 0f ? 1f : (time_ - timeOf_(i - 1)) / span;
+                    return i;
                 }
             }
-            return keys[keys.Length - 1].value;
+            return count_ - 1;
         }
 
         internal float Length { get { return keys.Length == 0 ? 0f : keys[keys.Length - 1].time; } }
@@ -325,20 +333,8 @@ namespace UnityEngine
             {
                 return Color.white;
             }
-            if (time_ <= colorKeys[0].time)
-            {
-                return colorKeys[0].color;
-            }
-            for (int i = 1; i < colorKeys.Length; i++)
-            {
-                if (time_ <= colorKeys[i].time)
-                {
-                    float span = colorKeys[i].time - colorKeys[i - 1].time;
-                    float t = span <= 0f ? 1f : (time_ - colorKeys[i - 1].time) / span;
-                    return Color.Lerp(colorKeys[i - 1].color, colorKeys[i].color, t);
-                }
-            }
-            return colorKeys[colorKeys.Length - 1].color;
+            int index = AnimationCurve.Segment(colorKeys.Length, i_ => colorKeys[i_].time, time_, out float t);
+            return index == 0 ? colorKeys[0].color : Color.Lerp(colorKeys[index - 1].color, colorKeys[index].color, t);
         }
     }
 }
