@@ -8,6 +8,7 @@ namespace Tests
     public class ActionTests : GameTest
     {
         private static ScenarioManager Scenario { get { return ScenarioManager.Instance; } }
+        private static ScenarioActionManager ActionManager { get { return ScenarioActionManager.Instance; } }
 
         //! セーブの位置から始める
         private static void StartAt(string line_)
@@ -62,8 +63,6 @@ namespace Tests
             Assert.True(ActionManager.m_scenarioActionSelect == null);
             Assert.Equal(2, Printed("♪ Sounds/Voice/Voice_A_004").Count);
         }
-
-        private static ScenarioActionManager ActionManager { get { return ScenarioActionManager.Instance; } }
 
         [Fact]
         public void TapWaitPlaysAListedSoundForEachTapThenGoesOn()

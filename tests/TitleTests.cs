@@ -72,7 +72,7 @@ namespace Tests
             Assert.Single(Printed("♪ Sounds/SE/SE_TapLongAfter"));
 
             Run("swipe 100 900 900 900");
-            AudioSource swip = SoundManager.Instance.m_parentSe.GetComponentsInChildren().First(audio_ => audio_.clip.name == "SE_TapLongSwip");
+            AudioSource swip = SoundManager.Instance.m_parentSe.transform.Cast<Transform>().Select(child_ => child_.gameObject.GetComponent<AudioSource>()).First(audio_ => audio_.clip.name == "SE_TapLongSwip");
             Assert.True(swip.isPlaying);
             Assert.InRange(swip.volume, 0.3f, 1f);
             Run("wait 1");
@@ -83,17 +83,6 @@ namespace Tests
             Assert.False(guard.gameObject.activeSelf);
             guard.SetEnable(true);
             Assert.True(guard.gameObject.activeInHierarchy);
-        }
-    }
-
-    internal static class AudioFinder
-    {
-        public static System.Collections.Generic.IEnumerable<AudioSource> GetComponentsInChildren(this GameObject parent_)
-        {
-            foreach (Transform child in parent_.transform)
-            {
-                yield return child.gameObject.GetComponent<AudioSource>();
-            }
         }
     }
 }
