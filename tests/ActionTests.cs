@@ -175,6 +175,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLastLineFadesOutWhenTheEndingStarts()
+        {
+            StartGame("B");
+            WaitFor("♪ Sounds/Voice/Voice_B_003 1", 20);
+            Run("down 540 900", "wait 1.5", "up");
+            WaitFor("♪ Sounds/BGM/BGM_001 1", 5);
+            Assert.Equal(0f, ActionManager.m_scenarioTextGrid.m_canvasGroup.alpha);
+            Assert.DoesNotContain(Screen(), line_ => line_.StartsWith("text Grid"));
+        }
+
+        [Fact]
         public void RouteEndSavesTheRouteRollsTheStaffAndReturnsToTitle()
         {
             StartGame("B");

@@ -169,6 +169,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ARegisteredBookmarkDeletedStaysOutOfItsPlaylistAtTheNextLaunch()
+        {
+            StartMenu(data_ =>
+            {
+                data_.m_listPlaylist.Add(new LocalSaveData.SaveDataPlaylist());
+                data_.m_listPlaylist[0].m_listPlaylistEntryInfo.Add(new LocalSaveData.SaveDataPlaylistEntry(2, 0));
+                data_.m_listPlaylist[0].m_listPlaylistEntryInfo.Add(new LocalSaveData.SaveDataPlaylistEntry(1, 1));
+            });
+            Run("tap Playlist", "wait 1", "tap MenuPlaylistItem#1", "tap Skip", "wait 0.5", "swipe 300 800 700 800 MenuBookmarkCell#1", "wait 0.3", "tap CellDelete#1");
+            Assert.Contains("text CellText: Hello... can　...", Screen());
+
+            Host.Reset();
+            Start("Menu");
+            Run("wait 1.5", "tap Playlist", "wait 1");
+            Assert.Equal(new[] { (1, 0) }, LocalSaveData.m_data.m_listPlaylist[0].m_listPlaylistEntryInfo.Select(entry_ => (entry_.m_index, entry_.m_playNo)));
+            Assert.Contains("text SerifText: Hello... can　...", Screen());
+        }
+
+        [Fact]
         public void SocialScreenSharesThePlaylistLines()
         {
             StartMenu();

@@ -160,7 +160,6 @@ public class MenuBookmarkCell : EnhancedScrollerCellView, IPointerClickHandler, 
 
         // キャッシュから削除
         LocalSaveData.m_data.m_bookmarkInfo.RemoveAt(dataIndex);
-        LocalSaveData.Save();
 
         // プレイリストのキャッシュから削除
         foreach (LocalSaveData.SaveDataPlaylist dataPlaylist in LocalSaveData.m_data.m_listPlaylist)
@@ -185,6 +184,7 @@ public class MenuBookmarkCell : EnhancedScrollerCellView, IPointerClickHandler, 
                 entryIndex++;
             }
         }
+        LocalSaveData.Save();
 
         // プレイリスト更新
         int selectPlaylistID = BaseSingleton<MenuManager>.Instance.m_menuPlaylist.m_nowSelectPlaylistId;

@@ -311,11 +311,12 @@ public class ScenarioTextGrid : MonoBehaviour
 	private IEnumerator TextViewFadeEnd()
 	{
 		float alpha = m_canvasGroup.alpha;
-		while (UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_OUT, m_fadeTime, ref alpha))
+		while (!UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_OUT, m_fadeTime, ref alpha))
 		{
 			m_canvasGroup.alpha = alpha;
 			yield return 0;
 		}
+		m_canvasGroup.alpha = alpha;
 		yield return 0;
 	}
 
