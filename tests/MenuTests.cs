@@ -38,7 +38,7 @@ namespace Tests
             });
             Assert.Contains("♪ Sounds/BGM/BGM_003 1", Host.Lines);
             Run("tap ScenarioList", "wait 1");
-            Assert.Contains("text ReadingRate: 12 %", Screen());
+            Assert.Contains("text ReadingRate: 11.5 %", Screen());
             Assert.Contains("text RouteCText: Route C The shut door", Screen());
             Assert.Equal(new[] { "button RouteA#1", "button RouteC#1" }, Screen().Where(line_ => line_.StartsWith("button Route")));
             Run("tap Continue");
