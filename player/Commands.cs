@@ -58,6 +58,12 @@ namespace ColdNightPlayer
                 case "tap":
                     Host.Tap(words[1]);
                     break;
+                case "offline":
+                    Host.InternetReachability = UnityEngine.NetworkReachability.NotReachable;
+                    break;
+                case "online":
+                    Host.InternetReachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+                    break;
                 case "screen":
                     foreach (string line in Host.ScreenLines())
                     {

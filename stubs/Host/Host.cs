@@ -42,7 +42,7 @@ namespace UnityStandIn
         private static string DefaultDataPath()
         {
             string name = Assembly.GetEntryAssembly()?.GetName().Name ?? "UnityStandIn";
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityStandIn", name);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "UnityStandIn", name);
         }
 
         /// <summary>
