@@ -15,11 +15,19 @@ namespace Tests
     {
         //! 保存フォルダ
         private readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "ColdNightTest" + Guid.NewGuid().ToString("N"));
+        //! ゲームが出したエラー行（途中の Host.Reset でも消えない）
+        private readonly List<string> m_listError = new List<string>();
 
         protected GameTest()
         {
             Host.Reset();
-            Host.Output = null;
+            Host.Output = line_ =>
+            {
+                if (line_.StartsWith("error"))
+                {
+                    m_listError.Add(line_);
+                }
+            };
             Host.PersistentDataPath = m_dataPath;
             SceneLoader.Install();
         }
@@ -31,6 +39,8 @@ namespace Tests
             {
                 Directory.Delete(m_dataPath, true);
             }
+            //! Update やコルーチンの例外はスタンドインが error 行にして先へ進むので、ここで落とす
+            Assert.Empty(m_listError);
         }
 
         /// <summary> 保存データを作ってからシーンを開始 </summary>

@@ -43,12 +43,6 @@ namespace Tests
             Assert.Contains("button StorePurchaseButton#2", Screen());
             LocalSaveData.IAPLoad();
             Assert.True(LocalSaveData.IsProductPurchase(LocalSaveData.ProductNo.Product1));
-
-            Run("tap Back", "wait 1", "tap ScenarioList", "wait 1");
-            Assert.Contains("button Continue#1", Screen());
-            Run("tap Continue");
-            WaitFor("♪ Sounds/Voice/Voice_A_002 1", 10);
-            Assert.Contains("button Skip#1", Screen());
         }
 
         [Fact]

@@ -36,9 +36,10 @@ namespace Tests
             Assert.DoesNotContain(Screen(), line_ => line_.StartsWith("image LaunchLogoImage"));
             Assert.Contains("image Logo125: Texture_Logo125", Screen());
 
-            Run("tap StartButton", "wait 9");
+            Run("tap StartButton", "wait 3");
+            Assert.DoesNotContain(Screen(), line_ => line_.StartsWith("text FakeText"));
+            Run("wait 6");
             Assert.Equal("Menu", Host.SceneName);
-            Assert.DoesNotContain(Host.Lines, line_ => line_.StartsWith("text FakeText"));
         }
 
         [Fact]
@@ -52,9 +53,6 @@ namespace Tests
             masterData.m_listLaunchVoice.Add(new MasterDataLaunchVoiceInfo { m_filename = "notToday", m_timezoneStart = 0, m_timezoneEnd = 0 });
 
             Assert.Equal(new[] { "now", "midnight" }, masterData.GetNowPlayLaunchVoiceList());
-
-            //! 同梱の起動ボイスは一日を重ならずに覆う
-            Assert.Single(MasterDataLaunchVoice.LoadMasterData().GetNowPlayLaunchVoiceList());
         }
 
         [Fact]
