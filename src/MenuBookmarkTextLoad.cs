@@ -96,7 +96,7 @@ public class MenuBookmarkTextLoad
 			string[] splitLanguage = commandText_.Split( new string[]{ "\",\"", "\"" }, System.StringSplitOptions.None );
 
 			//テキストがちゃんと分割されているか
-			if( splitLanguage.Length < 2 )
+			if( splitLanguage.Length < 5 )
 			{
 				Debug.LogError( "【スクリプトエラー】テキストの取得に失敗：ScenarioScript.txt " + fileLineIndex_ + "行目" );
 				return;

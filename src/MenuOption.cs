@@ -309,8 +309,8 @@ public class MenuOption : MenuListButtonBase
 	{
 		scrollText_.fontSize = fontSize_ ;                    //フォントサイズ
 		scrollText_.alignment = alignment_ ;                 //表示位置
-		scrollText_.rectTransform.sizeDelta = new Vector2( scrollText_.rectTransform.sizeDelta.x, scrollText_.preferredHeight ) ;       //文章量に応じてサイズ拡張
 		scrollText_.text = text_ ;                //読み込んだファイルのデータを表示
+		scrollText_.rectTransform.sizeDelta = new Vector2( scrollText_.rectTransform.sizeDelta.x, scrollText_.preferredHeight ) ;       //文章量に応じてサイズ拡張
 	}
 
     //フェードイン・アウト処理

@@ -35,6 +35,8 @@ namespace Tests
 
             Run("swipe 540 600 540 1200");
             Assert.Single(Printed("♪ Sounds/SE/SE_SelectYes"));
+            Run("wait 0.1");
+            Assert.Contains("image IconFront1: Texture_FlagIconMoon", Screen());
             WaitFor("♪ Sounds/Voice/Voice_A_006 1", 3);
             Assert.Equal(1, Scenario.m_dictionaryFlag["answer"]);
             Assert.Equal(1, Scenario.m_dictionaryFlag["door"]);

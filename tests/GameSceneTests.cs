@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityStandIn;
@@ -52,6 +53,8 @@ namespace Tests
         [Fact]
         public void PlaybackPlaysTheVoicesInOrderShowsTheLineAndSavesProgress()
         {
+            //! 小数点がカンマの地域でも、スクリプトの小数は同じ値
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             StartGame(string.Empty);
             Run("wait 2.8");
             Assert.Empty(Printed("♪ Sounds/Voice"));

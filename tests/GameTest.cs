@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using ColdNightPlayer;
@@ -17,6 +18,8 @@ namespace Tests
         private readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "ColdNightTest" + Guid.NewGuid().ToString("N"));
         //! ゲームが出したエラー行（途中の Host.Reset でも消えない）
         private readonly List<string> m_listError = new List<string>();
+        //! テストが変えた地域を戻す
+        private readonly CultureInfo m_culture = CultureInfo.CurrentCulture;
 
         protected GameTest()
         {
@@ -35,6 +38,7 @@ namespace Tests
         public void Dispose()
         {
             Host.Reset();
+            CultureInfo.CurrentCulture = m_culture;
             if (Directory.Exists(m_dataPath))
             {
                 Directory.Delete(m_dataPath, true);

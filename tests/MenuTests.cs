@@ -99,6 +99,8 @@ namespace Tests
             Assert.Contains("text BackLabel: 返回", Screen());
 
             Run("tap Help", "wait 0.5");
+            var scroll = GameObject.Find("ScrollText1").GetComponent<UnityEngine.UI.Text>();
+            Assert.Equal(scroll.preferredHeight, scroll.rectTransform.sizeDelta.y);
             Assert.Contains("♪ Sounds/SE/SE_Decision 0.1", Host.Lines);
             Assert.Contains(Screen(), line_ => line_.StartsWith("text ScrollText1: 玩法"));
             Assert.DoesNotContain("button Vibrate#1", Screen());

@@ -86,7 +86,7 @@ public class ScenarioActionSunMoonFlag : MonoBehaviour
         }
 
         m_fadeAlpha = fadeType_ == UtilityFade.FadeType.FADE_IN ? 0 : 1;
-        while (!UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_IN, m_fadeTime, ref m_fadeAlpha, 1, 0))
+        while (!UtilityFade.UpdateAlpha(fadeType_, m_fadeTime, ref m_fadeAlpha, 1, 0))
         {
             m_groupFlagIcon.alpha = m_fadeAlpha;
             yield return 0;

@@ -119,7 +119,8 @@ public class ScenarioActionMiniGame : MonoBehaviour
 		m_movePoint = -1.0f;
 		CaluculationTargetPosition();
 
-		StartCoroutine(TargetFadeIn());
+		IEnumerator fadeIn = TargetFadeIn();
+		StartCoroutine(fadeIn);
 
 		m_audio.Stop();
 
@@ -141,6 +142,7 @@ public class ScenarioActionMiniGame : MonoBehaviour
 		}
 
 		m_animationMoveTween.Stop();
+		StopCoroutine(fadeIn);
 		m_isTap = false;
 
 		//レベルを満たしているか判定

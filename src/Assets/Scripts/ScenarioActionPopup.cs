@@ -119,6 +119,11 @@ public class ScenarioActionPopup : MonoBehaviour
 	/// </summary>
 	public void OnButtonTap()
 	{
+		//フェードアウト中はボタンを無効化
+		foreach(Button button in m_listButton)
+		{
+			button.enabled = false;
+		}
 		m_audio.Stop();
 		m_audio.SetClip(DefineSeName.SeID.Decision);
 		m_audio.Play();

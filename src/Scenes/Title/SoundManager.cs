@@ -414,8 +414,8 @@ public class SoundManager : BaseSingleton<SoundManager>
 	/// <returns></returns>
 	private IEnumerator LaunchNoiseFadeOutUpdate()
 	{
-		// 音量設定
-		float volume = m_launchNoiseBgmAudio.volume;
+		// 音量設定（設定の音量を掛ける前の値）
+		float volume = m_launchNoiseBgmAudio.volume / (LocalSaveData.m_data.m_soundVolume * 0.1f);
 
 		// 音量を下げる
 		while (!UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_OUT, 4.0f, ref volume))

@@ -80,7 +80,7 @@ public class MenuBookmarkCell : EnhancedScrollerCellView, IPointerClickHandler, 
                 {
                     case TouchPhase.Ended:
                     case TouchPhase.Canceled:
-                        UpdateDeleteSwipCheck(Input.mousePosition);
+                        UpdateDeleteSwipCheck(nowTouch.position);
                         break;
                     default:
                         break;
@@ -126,7 +126,7 @@ public class MenuBookmarkCell : EnhancedScrollerCellView, IPointerClickHandler, 
     /// </summary>
     private string GetViewSerifText(string sSerif_)
     {
-        if (sSerif_.Length >= MAX_VIEW_TEXT_COUNT)
+        if (sSerif_.Length > MAX_VIEW_TEXT_COUNT)
         {
             return sSerif_.Substring(0, MAX_VIEW_TEXT_COUNT) + "　...";
         }

@@ -17,6 +17,7 @@ public class UtilityPingPong : MonoBehaviour
 
 	bool m_isPlaying = false;
 	float m_calculationParam = 0.0f;
+	System.Collections.IEnumerator m_update = null;
 
 	/// <summary> pingpong開始 </summary>
 	public void StartPingPong()
@@ -27,8 +28,13 @@ public class UtilityPingPong : MonoBehaviour
 		m_valueNow = m_valueMin;
 		m_calculationParam = 1.0f;
 
-		//アップデート開始
-		StartCoroutine(UpdateValue());
+		//前のアップデートを止めてから開始
+		if (m_update != null)
+		{
+			StopCoroutine(m_update);
+		}
+		m_update = UpdateValue();
+		StartCoroutine(m_update);
 	}
 
 	/// <summary>

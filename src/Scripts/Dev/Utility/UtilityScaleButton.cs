@@ -43,6 +43,11 @@ public class UtilityScaleButton : Button
 		//ボタンイベント外す
 		onClick.RemoveAllListeners();
 		onClick.AddListener(PlayScaleAnimation);
+		PlaySe tapSe = gameObject.GetComponent<PlaySe>();
+		if(tapSe != null)
+		{
+			onClick.AddListener(tapSe.OnTapButtonSePlay);
+		}
 		onClick.AddListener(tapEvent_);
 	}
 

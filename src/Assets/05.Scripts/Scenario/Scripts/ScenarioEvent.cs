@@ -10,8 +10,8 @@ public class ScenarioEvent : MonoBehaviour
 
         string[] splitArray = commandText_.Split(new string[] { ">>PlayVoice(", ",", ")" }, System.StringSplitOptions.None);
         string voiceFilename = splitArray[1];
-        float waitFrame = float.Parse(splitArray[2]);
-        float heartSpeed = float.Parse(splitArray[3]);
+        float waitFrame = float.Parse(splitArray[2], System.Globalization.CultureInfo.InvariantCulture);
+        float heartSpeed = float.Parse(splitArray[3], System.Globalization.CultureInfo.InvariantCulture);
 
         if (!LocalSaveData.m_data.m_listReadingRateFilename.Contains(voiceFilename))
         {
@@ -20,11 +20,7 @@ public class ScenarioEvent : MonoBehaviour
 
         if (!BaseSingleton<ScenarioManager>.Instance.m_dictionaryText.ContainsKey(lineIndex_))
         {
-            string text = string.Empty;
-            for (int i = 4; i < splitArray.Length - 1; i++)
-            {
-                text += splitArray[i];
-            }
+            string text = commandText_.Substring(commandText_.IndexOf("\""));
             string[] textArray = text.Split(new string[] { "\"" }, System.StringSplitOptions.None);
 
             Dictionary<ScenarioManager.LanguageType, string> dictionaryText = new Dictionary<ScenarioManager.LanguageType, string>();
@@ -233,8 +229,8 @@ public class ScenarioEvent : MonoBehaviour
     {
         string[] splitArray = commandText_.Split(new string[] { ">>PlayActionYesNo(", ",", ")" }, System.StringSplitOptions.None);
         string voiceFilename = splitArray[1];
-        float waitTime = float.Parse(splitArray[2]);
-        float heartSpeed = float.Parse(splitArray[3]);
+        float waitTime = float.Parse(splitArray[2], System.Globalization.CultureInfo.InvariantCulture);
+        float heartSpeed = float.Parse(splitArray[3], System.Globalization.CultureInfo.InvariantCulture);
         string flagname = splitArray[4];
         int resultYes = int.Parse(splitArray[5]);
         int resultNo = int.Parse(splitArray[6]);
@@ -249,11 +245,7 @@ public class ScenarioEvent : MonoBehaviour
 
         if (!BaseSingleton<ScenarioManager>.Instance.m_dictionaryText.ContainsKey(lineIndex_))
         {
-            string text = string.Empty;
-            for (int i = 6; i < splitArray.Length - 1; i++)
-            {
-                text += splitArray[i];
-            }
+            string text = commandText_.Substring(commandText_.IndexOf("\""));
             string[] textArray = text.Split(new string[] { "\"" }, System.StringSplitOptions.None);
 
             Dictionary<ScenarioManager.LanguageType, string> dictionaryText = new Dictionary<ScenarioManager.LanguageType, string>();
@@ -428,7 +420,7 @@ public class ScenarioEvent : MonoBehaviour
         string[] splitArray = commandText_.Split(new string[] { ">>WaitFrame(", ")" }, System.StringSplitOptions.None);
         float time = 0;
         float frame = 0;
-        if (float.TryParse(splitArray[1], out time))
+        if (float.TryParse(splitArray[1], System.Globalization.CultureInfo.InvariantCulture, out time))
         {
             while (frame < time)
             {
