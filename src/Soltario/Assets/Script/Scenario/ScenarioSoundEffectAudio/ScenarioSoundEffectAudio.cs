@@ -7,8 +7,7 @@ public class ScenarioSoundEffectAudio : MonoBehaviour
 
 	public static ScenarioSoundEffectAudio Create()
 	{
-		ScenarioSoundEffectAudio result = Object.Instantiate(Resources.Load<ScenarioSoundEffectAudio>(DefinePrefabPath.GetPath(DefinePrefabPath.PrefabID.ScenarioSoundEffectAudio)));
-		return result;
+		return Object.Instantiate(Resources.Load<ScenarioSoundEffectAudio>(DefinePrefabPath.GetPath(DefinePrefabPath.PrefabID.ScenarioSoundEffectAudio)));
 	}
 
 	public void PlaySe(string seFilename_)
@@ -23,7 +22,7 @@ public class ScenarioSoundEffectAudio : MonoBehaviour
 			}
 		}
 		GameObject audioObject = new GameObject("AudioSource");
-		audioObject.transform.parent = base.gameObject.transform;
+		audioObject.transform.parent = transform;
 		AudioSource audioSource = audioObject.AddComponent<AudioSource>();
 		audioSource.clip = Resources.Load<AudioClip>("Sounds/SE/" + seFilename_);
 		audioSource.Play();
@@ -47,7 +46,7 @@ public class ScenarioSoundEffectAudio : MonoBehaviour
 			}
 		}
 		GameObject audioObject = new GameObject("AudioSource");
-		audioObject.transform.parent = base.gameObject.transform;
+		audioObject.transform.parent = transform;
 		AudioSource audioSource = audioObject.AddComponent<AudioSource>();
 		audioSource.clip = clip_;
 		audioSource.Play();

@@ -72,15 +72,15 @@ public class ScenarioText : MonoBehaviour
 
 	private void Update()
 	{
-		float num = Mathf.Lerp(0f - m_updateSize, m_updateSize, m_frame);
+		float sizeOffset = Mathf.Lerp(-m_updateSize, m_updateSize, m_frame);
 		if (m_isMove)
 		{
-			SetSize(m_textMainInfo.m_randomSize + num, m_textShadowInfo.m_randomSize + num);
+			SetSize(m_textMainInfo.m_randomSize + sizeOffset, m_textShadowInfo.m_randomSize + sizeOffset);
 		}
-		float num2 = Mathf.Lerp(0f - m_updateAngle, m_updateAngle, m_frame);
+		float angleOffset = Mathf.Lerp(-m_updateAngle, m_updateAngle, m_frame);
 		if (m_isMove)
 		{
-			SetAngle(m_textMainInfo.m_randomAngle + num2, m_textShadowInfo.m_randomAngle + num2);
+			SetAngle(m_textMainInfo.m_randomAngle + angleOffset, m_textShadowInfo.m_randomAngle + angleOffset);
 		}
 		UpdateFrame();
 		if (m_isMove)
@@ -101,17 +101,17 @@ public class ScenarioText : MonoBehaviour
 
 	private void UpdateFrame(int count_ = 1)
 	{
-		m_frame += Time.deltaTime / m_updateTime * m_caluculationValue * (float)count_;
+		m_frame += Time.deltaTime / m_updateTime * m_caluculationValue * count_;
 		m_frame %= 1f;
 		if (m_frame >= 1f)
 		{
 			m_frame = 1f;
-			m_caluculationValue = 0f - m_caluculationValue;
+			m_caluculationValue = -m_caluculationValue;
 		}
 		else if (m_frame <= 0f)
 		{
 			m_frame = 0f;
-			m_caluculationValue = 0f - m_caluculationValue;
+			m_caluculationValue = -m_caluculationValue;
 		}
 	}
 
@@ -159,12 +159,12 @@ public class ScenarioText : MonoBehaviour
 
 	public void ResetAlpha()
 	{
-		m_groupText.alpha = (m_alpha = 0f);
+		m_groupText.alpha = m_alpha = 0f;
 	}
 
 	public void FadeIn()
 	{
-		if (m_alpha < 1f && UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_IN, 0.2f, ref m_alpha))
+		if (m_alpha < 1f && UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_IN, FADE_IN_TIME, ref m_alpha))
 		{
 			m_alpha = 1f;
 		}

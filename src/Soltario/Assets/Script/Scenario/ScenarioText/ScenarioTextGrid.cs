@@ -14,11 +14,11 @@ public class ScenarioTextGrid : MonoBehaviour
 
 		public int m_fontSize;
 
-		public TextData(int cellSizeX_, int cellSizeY_, int m_fontSize_)
+		public TextData(int cellSizeX_, int cellSizeY_, int fontSize_)
 		{
 			m_cellSizeX = cellSizeX_;
 			m_cellSizeY = cellSizeY_;
-			this.m_fontSize = m_fontSize_;
+			m_fontSize = fontSize_;
 		}
 	}
 
@@ -121,22 +121,22 @@ public class ScenarioTextGrid : MonoBehaviour
 		m_textTapAlpha = 0f;
 		m_textChangeAlpha = 1f;
 		m_isTextViewEnd = false;
-		foreach (Transform item in m_gridLayoutGroup.transform)
+		foreach (Transform child in m_gridLayoutGroup.transform)
 		{
-			ScenarioText component = item.GetComponent<ScenarioText>();
-			component.gameObject.SetActive(false);
-			m_listTextObject.Add(component);
+			ScenarioText scenarioText = child.GetComponent<ScenarioText>();
+			scenarioText.gameObject.SetActive(false);
+			m_listTextObject.Add(scenarioText);
 		}
 		m_nowLangauge = (ScenarioManager.LanguageType)Enum.Parse(typeof(ScenarioManager.LanguageType), LocalSaveData.m_data.m_langauge);
 		listChangeLangauge.Clear();
-		foreach (ScenarioManager.LanguageType value2 in Enum.GetValues(typeof(ScenarioManager.LanguageType)))
+		foreach (ScenarioManager.LanguageType language in Enum.GetValues(typeof(ScenarioManager.LanguageType)))
 		{
-			if (m_nowLangauge != value2)
+			if (m_nowLangauge != language)
 			{
-				listChangeLangauge.Add(value2);
+				listChangeLangauge.Add(language);
 			}
 		}
-		m_beforeLangauge = (m_mainLangauge = m_nowLangauge);
+		m_beforeLangauge = m_mainLangauge = m_nowLangauge;
 		SetGridSideSpace(25f);
 		StartCoroutine(UpdateTextView());
 	}
@@ -191,7 +191,7 @@ public class ScenarioTextGrid : MonoBehaviour
 				UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_IN, m_fadeTime, ref m_textChangeAlpha);
 			}
 			m_canvasGroup.alpha = (m_isTapNow ? (m_textTapAlpha * m_textChangeAlpha) : (m_textFadeOutAlpha * m_textChangeAlpha));
-			m_voiceTextViewCount = Mathf.FloorToInt(m_voicePlayFrame / (m_voicePlayTime / (float)m_voiceTextCount));
+			m_voiceTextViewCount = Mathf.FloorToInt(m_voicePlayFrame / (m_voicePlayTime / m_voiceTextCount));
 			for (int i = 0; i < m_voiceTextViewCount; i++)
 			{
 				if (i < m_listTextObject.Count)
@@ -207,33 +207,33 @@ public class ScenarioTextGrid : MonoBehaviour
 
 	private void SetRandomView()
 	{
-		Dictionary<ScenarioManager.LanguageType, string> dictionary = BaseSingleton<ScenarioManager>.Instance.m_dictionaryText[BaseSingleton<ScenarioManager>.Instance.m_scenarioIndex];
-		string text = dictionary[m_nowLangauge];
-		KeyValuePair<int, TextData> keyValuePair = default(KeyValuePair<int, TextData>);
+		Dictionary<ScenarioManager.LanguageType, string> dictionaryText = BaseSingleton<ScenarioManager>.Instance.m_dictionaryText[BaseSingleton<ScenarioManager>.Instance.m_scenarioIndex];
+		string text = dictionaryText[m_nowLangauge];
+		KeyValuePair<int, TextData> gridInfo = default(KeyValuePair<int, TextData>);
 		foreach (KeyValuePair<int, TextData> item in m_dictionaryGridInfo)
 		{
 			if (text.Length < item.Key)
 			{
-				keyValuePair = item;
+				gridInfo = item;
 			}
 		}
 		m_voiceTextCount = text.Length;
-		m_voiceTextViewCount = Mathf.FloorToInt(m_voicePlayFrame / (m_voicePlayTime / (float)m_voiceTextCount));
-		int num = text.Length - m_listTextObject.Count;
-		if (num > 0)
+		m_voiceTextViewCount = Mathf.FloorToInt(m_voicePlayFrame / (m_voicePlayTime / m_voiceTextCount));
+		int addCount = text.Length - m_listTextObject.Count;
+		if (addCount > 0)
 		{
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < addCount; i++)
 			{
 				ScenarioText scenarioText = ScenarioText.CreateInstance(m_gridLayoutGroup.transform);
 				m_listTextObject.Add(scenarioText);
 			}
 		}
-		m_gridLayoutGroup.cellSize = new Vector2(keyValuePair.Value.m_cellSizeX, keyValuePair.Value.m_cellSizeY);
+		m_gridLayoutGroup.cellSize = new Vector2(gridInfo.Value.m_cellSizeX, gridInfo.Value.m_cellSizeY);
 		for (int j = 0; j < m_listTextObject.Count; j++)
 		{
 			if (j < text.Length)
 			{
-				m_listTextObject[j].SetText(text[j].ToString(), keyValuePair.Value.m_fontSize);
+				m_listTextObject[j].SetText(text[j].ToString(), gridInfo.Value.m_fontSize);
 				m_listTextObject[j].Setting();
 				m_listTextObject[j].gameObject.SetActive(true);
 			}
@@ -270,27 +270,26 @@ public class ScenarioTextGrid : MonoBehaviour
 
 	private void UpdateLocalizeText()
 	{
-		Vector2 vector = new Vector2(UtilityScreenSize.GetWidth(), m_localizeSpaceHeight);
-		int num = (int)vector.x / 3;
-		Vector2 v = default(Vector2);
+		Vector2 localizeSpace = new Vector2(UtilityScreenSize.GetWidth(), m_localizeSpaceHeight);
+		int areaWidth = (int)localizeSpace.x / 3;
+		Vector2 touchPosition = default(Vector2);
 		if (Input.touchCount > 0)
 		{
-			Touch touch = Input.touches[0];
-			v = touch.position;
+			touchPosition = Input.touches[0].position;
 		}
 		m_beforeLangauge = m_nowLangauge;
 		m_nowLangauge = m_mainLangauge;
-		if (!(v.y < (float)UtilityScreenSize.GetHeight() - vector.y))
+		if (touchPosition.y >= UtilityScreenSize.GetHeight() - localizeSpace.y)
 		{
-			if (0f <= v.x && v.x <= (float)num)
+			if (0f <= touchPosition.x && touchPosition.x <= areaWidth)
 			{
 				m_nowLangauge = listChangeLangauge[0];
 			}
-			else if ((float)num <= v.x && v.x <= (float)(num * 2))
+			else if (areaWidth <= touchPosition.x && touchPosition.x <= areaWidth * 2)
 			{
 				m_nowLangauge = listChangeLangauge[1];
 			}
-			else if ((float)(num * 2) <= v.x && v.x <= (float)UtilityScreenSize.GetWidth())
+			else if (areaWidth * 2 <= touchPosition.x && touchPosition.x <= UtilityScreenSize.GetWidth())
 			{
 				m_nowLangauge = listChangeLangauge[2];
 			}
@@ -323,7 +322,7 @@ public class ScenarioTextGrid : MonoBehaviour
 	public void SetGridSideSpace(float space_)
 	{
 		m_gridRect.offsetMin = new Vector2(space_, m_gridRect.offsetMin.y);
-		m_gridRect.offsetMax = new Vector2(0f - space_, m_gridRect.offsetMax.y);
+		m_gridRect.offsetMax = new Vector2(-space_, m_gridRect.offsetMax.y);
 	}
 
 	public void SetTextVoiceTime(float voicePlayTime_)

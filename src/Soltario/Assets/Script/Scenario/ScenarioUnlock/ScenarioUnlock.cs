@@ -30,19 +30,15 @@ public class ScenarioUnlock : BaseSingleton<ScenarioUnlock>
 	private void Awake()
 	{
 		m_scale.transform.localScale = Vector3.zero;
-		base.transform.SetSiblingIndex(1);
+		transform.SetSiblingIndex(1);
 		BaseSingleton<Fotter>.Instance.transform.SetSiblingIndex(2);
 		BaseSingleton<Fotter>.Instance.SetEvent(BaseSingleton<ScenarioManager>.Instance.OnTapBack, null, null, null, true);
 		string lungaugeText = m_masterData.GetLungaugeText("TIMELIMIT_TEXT", LocalSaveData.GetNowLanguage());
-		string[] array = lungaugeText.Split(new string[1]
-		{
-			"\\n"
-		}, StringSplitOptions.None);
+		string[] lines = lungaugeText.Split(new string[] { "\\n" }, StringSplitOptions.None);
 		lungaugeText = string.Empty;
-		string[] array2 = array;
-		foreach (string text in array2)
+		foreach (string line in lines)
 		{
-			lungaugeText = lungaugeText + text + "\n";
+			lungaugeText = lungaugeText + line + "\n";
 		}
 		m_text.text = lungaugeText;
 		m_titleText.text = m_masterData.GetLungaugeText("TIMELIMIT_TITLE", LocalSaveData.GetNowLanguage());
