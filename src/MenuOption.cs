@@ -255,23 +255,23 @@ public class MenuOption : MenuListButtonBase
 		string[] split = m_textAssetLicence.text.Split( '\n' ) ;
 
 		int splitCount = split.Length ;
-		string text = string.Empty ;
-		string text2 = string.Empty ;
+		string firstHalf = string.Empty ;
+		string secondHalf = string.Empty ;
 
 		for( int i = 0; i < splitCount; i++ )
 		{
 			if( i < splitCount / 2 )
 			{
-				text += split[ i ] + "\n" ;
+				firstHalf += split[ i ] + "\n" ;
 			}
 			else
 			{
-				text2 += split[ i ] + "\n" ;
+				secondHalf += split[ i ] + "\n" ;
 			}
 		}
 
-		SetScrollText( ref m_textScroll, text, BaseSingleton<MenuManager>.Instance.m_masterData.FONT_SIZE_LICENCE, TextAnchor.UpperLeft ) ;
-		SetScrollText( ref m_textScroll2, text2, BaseSingleton<MenuManager>.Instance.m_masterData.FONT_SIZE_LICENCE, TextAnchor.UpperLeft ) ;
+		SetScrollText( ref m_textScroll, firstHalf, BaseSingleton<MenuManager>.Instance.m_masterData.FONT_SIZE_LICENCE, TextAnchor.UpperLeft ) ;
+		SetScrollText( ref m_textScroll2, secondHalf, BaseSingleton<MenuManager>.Instance.m_masterData.FONT_SIZE_LICENCE, TextAnchor.UpperLeft ) ;
 
         BaseSingleton<SceneManager>.Instance.StartNoiceTransition( false ) ;
 

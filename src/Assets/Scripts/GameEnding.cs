@@ -47,7 +47,7 @@ public class GameEnding : BaseSingleton<GameEnding>
 	private bool m_isSkip = false;
 
 	//スキップのタップ回数
-	private int m_isSkipTapCount = 0;
+	private int m_skipTapCount = 0;
 	private float m_skipFrame = 0;
 
 	//名言表示開始
@@ -122,7 +122,7 @@ public class GameEnding : BaseSingleton<GameEnding>
     {
 		//初期化
 		m_isSkip = false;
-		m_isSkipTapCount = 0;
+		m_skipTapCount = 0;
 		m_skipFrame = 0;
 
         //再生中のボイスを停止
@@ -220,23 +220,23 @@ public class GameEnding : BaseSingleton<GameEnding>
 
                 if (t.phase == TouchPhase.Began)
                 {
-                    ++m_isSkipTapCount;
+                    ++m_skipTapCount;
                 }
             }
 
-			if (m_isSkipTapCount > 0)
+			if (m_skipTapCount > 0)
             {
 				m_skipFrame += Time.deltaTime;
 
 				//２タップ以上になる前にタップ最大時間が発生したら終了
-				if (m_skipFrame >= m_skipMultiTapTime && m_isSkipTapCount <= 1)
+				if (m_skipFrame >= m_skipMultiTapTime && m_skipTapCount <= 1)
                 {
 					m_skipFrame = 0;
-					m_isSkipTapCount = 0;
+					m_skipTapCount = 0;
 				}
 
 				//スキップ
-				if (m_isSkipTapCount >= 2)
+				if (m_skipTapCount >= 2)
                 {
 					m_isSkip = true;
 					break;

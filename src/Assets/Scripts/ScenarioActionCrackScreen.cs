@@ -36,10 +36,10 @@ public class ScenarioActionCrackScreen : MonoBehaviour
 		m_image.color = new Color(m_image.color.r, m_image.color.g, m_image.color.b, 0.0f);
 
 		m_audio.Play();
-		StartCoroutine(UpdateGame());
+		StartCoroutine(UpdateView());
 	}
 
-	private IEnumerator UpdateGame()
+	private IEnumerator UpdateView()
 	{
 		while(!UtilityFade.UpdateAlpha(UtilityFade.FadeType.FADE_IN, m_fadeTime, ref m_alpha, 1.0f))
 		{

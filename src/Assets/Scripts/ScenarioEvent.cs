@@ -454,9 +454,9 @@ public class ScenarioEvent : MonoBehaviour
 
         string[] splitArray = commandText_.Split(new string[] { ">>RouteExit(", ",", ")" }, System.StringSplitOptions.None);
         string routeEnd = splitArray[1];
-        int isLovePercentage = int.Parse(splitArray[2]);
+        int lovePercentage = int.Parse(splitArray[2]);
 
-        if (isLovePercentage <= 0)
+        if (lovePercentage <= 0)
         {
             BaseSingleton<EffectHeartbeatManager>.Instance.Dead();
         }

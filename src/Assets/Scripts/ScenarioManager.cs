@@ -114,7 +114,7 @@ public class ScenarioManager : BaseSingleton<ScenarioManager>
 		// 改行でテキストを区切ってリストに追加
 		string[] list = textAsset.text.Split( '\n' );
 
-		List<LocalSaveData.SaveDataScenarioFlagInfo> listS = new List<LocalSaveData.SaveDataScenarioFlagInfo>();
+		List<LocalSaveData.SaveDataScenarioFlagInfo> listDefaultFlag = new List<LocalSaveData.SaveDataScenarioFlagInfo>();
 
 		int labelCounter = 1;
 
@@ -176,7 +176,7 @@ public class ScenarioManager : BaseSingleton<ScenarioManager>
 				{
 					m_dictionaryFlag.Add( name, value );
 				}
-				listS.Add( new LocalSaveData.SaveDataScenarioFlagInfo( name, value ) );
+				listDefaultFlag.Add( new LocalSaveData.SaveDataScenarioFlagInfo( name, value ) );
 			}
 			// ラベル情報.
 			else
@@ -221,7 +221,7 @@ public class ScenarioManager : BaseSingleton<ScenarioManager>
 			}
 		}
 
-		m_dictionaryFlagLog.Add( 0, listS );
+		m_dictionaryFlagLog.Add( 0, listDefaultFlag );
 
 		// ルートDの多重タップ変更.
 		for ( int i = m_scenarioFirstIndex; i >= 0; i-- )

@@ -13,7 +13,7 @@ public class MenuBookmarkManager : MonoBehaviour, IEnhancedScrollerDelegate
         Name,
         Index
     }
-    private const float DELETE_SWIP_MOVE_TIME = 0.1f;
+    private const float FADE_TIME = 0.1f;
 
     public EnhancedScroller m_scroller;
     public MenuBookmarkCell m_cellPrefab;
@@ -135,7 +135,7 @@ public class MenuBookmarkManager : MonoBehaviour, IEnhancedScrollerDelegate
     {
         m_alpha = type_ == UtilityFade.FadeType.FADE_IN ? 0.0f : 1.0f;
         m_group.alpha = m_alpha;
-        while (UtilityFade.UpdateAlpha(type_, DELETE_SWIP_MOVE_TIME, ref m_alpha, 1.0f, 0.0f) == false)
+        while (UtilityFade.UpdateAlpha(type_, FADE_TIME, ref m_alpha, 1.0f, 0.0f) == false)
         {
             m_group.alpha = m_alpha;
             yield return 0;
@@ -328,12 +328,12 @@ public class MenuBookmarkManager : MonoBehaviour, IEnhancedScrollerDelegate
 
     private int SortName(MenuBookmarkData a_, MenuBookmarkData b_)
     {
-        byte[] bytes = System.Text.Encoding.UTF8.GetBytes(a_.m_serif);
-        string s1 = System.BitConverter.ToString(bytes);
-        byte[] bytes2 = System.Text.Encoding.UTF8.GetBytes(b_.m_serif);
-        string s2 = System.BitConverter.ToString(bytes2);
+        byte[] bytesA = System.Text.Encoding.UTF8.GetBytes(a_.m_serif);
+        string hexA = System.BitConverter.ToString(bytesA);
+        byte[] bytesB = System.Text.Encoding.UTF8.GetBytes(b_.m_serif);
+        string hexB = System.BitConverter.ToString(bytesB);
 
-        return s1.CompareTo(s2);
+        return hexA.CompareTo(hexB);
     }
 
     private int SortTextLength(MenuBookmarkData a_, MenuBookmarkData b_)

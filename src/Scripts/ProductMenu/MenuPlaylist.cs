@@ -209,18 +209,18 @@ public class MenuPlaylist : MenuListButtonBase
         StartCoroutine(m_playlistCoroutine);
     }
 
-    IEnumerator PlayPlaylist(int playIndex_)
+    IEnumerator PlayPlaylist(int playlistId_)
     {
         var soundMgr = BaseSingleton<SoundManager>.Instance;
 
-        List<LocalSaveData.SaveDataPlaylistEntry> listEntry = new List<LocalSaveData.SaveDataPlaylistEntry>(LocalSaveData.m_data.m_listPlaylist[playIndex_].m_listPlaylistEntryInfo);
+        List<LocalSaveData.SaveDataPlaylistEntry> listEntry = new List<LocalSaveData.SaveDataPlaylistEntry>(LocalSaveData.m_data.m_listPlaylist[playlistId_].m_listPlaylistEntryInfo);
         listEntry.Sort((LocalSaveData.SaveDataPlaylistEntry a, LocalSaveData.SaveDataPlaylistEntry b) => { return a.m_playNo - b.m_playNo; });
 
         MenuPlaylistItem playlistItem = null;
         foreach (var item in m_listPlaylistItem)
         {
             item.EndTextAnimation();
-            if (item.m_id == playIndex_)
+            if (item.m_id == playlistId_)
             {
                 playlistItem = item;
             }
@@ -231,9 +231,9 @@ public class MenuPlaylist : MenuListButtonBase
 
         playlistItem.StartTextAnimation();
 
-        foreach (LocalSaveData.SaveDataPlaylistEntry playlistInfo in listEntry)
+        foreach (LocalSaveData.SaveDataPlaylistEntry entry in listEntry)
         {
-            soundMgr.PlayVoice(MenuBookmarkTextLoad.GetVoiceFilename(playlistInfo.m_index + 1));
+            soundMgr.PlayVoice(MenuBookmarkTextLoad.GetVoiceFilename(entry.m_index + 1));
 
             while (soundMgr.IsNowVoicePlaying())
             {

@@ -73,20 +73,20 @@ public class MenuPlaylistItem : MenuPlaylistItemBase, IPointerClickHandler
     {
         string serifText = string.Empty;
 
-        List<LocalSaveData.SaveDataPlaylistEntry> musicRowList = LocalSaveData.m_data.m_listPlaylist[m_id].m_listPlaylistEntryInfo;
+        List<LocalSaveData.SaveDataPlaylistEntry> listEntry = LocalSaveData.m_data.m_listPlaylist[m_id].m_listPlaylistEntryInfo;
 
-        if (musicRowList.Count <= 0)
+        if (listEntry.Count <= 0)
         {
             serifText = "-";
             m_serifText.text = serifText;
             return;
         }
 
-        foreach (LocalSaveData.SaveDataPlaylistEntry playlistInfo in musicRowList)
+        foreach (LocalSaveData.SaveDataPlaylistEntry entry in listEntry)
         {
-            if (playlistInfo.m_playNo >= 0)
+            if (entry.m_playNo >= 0)
             {
-                serifText += (MenuBookmarkTextLoad.GetText(playlistInfo.m_index >= 2000 ? playlistInfo.m_index : playlistInfo.m_index + 1) + "　");
+                serifText += (MenuBookmarkTextLoad.GetText(entry.m_index >= 2000 ? entry.m_index : entry.m_index + 1) + "　");
             }
         }
 
@@ -96,16 +96,16 @@ public class MenuPlaylistItem : MenuPlaylistItemBase, IPointerClickHandler
 
     public void StartTextAnimation()
     {
-        var musicRowList = LocalSaveData.m_data.m_listPlaylist[m_id].m_listPlaylistEntryInfo;
+        var listEntry = LocalSaveData.m_data.m_listPlaylist[m_id].m_listPlaylistEntryInfo;
 
-        if (musicRowList.Count > 0)
+        if (listEntry.Count > 0)
         {
             string serifText = string.Empty;
-            foreach (var playlistInfo in musicRowList)
+            foreach (var entry in listEntry)
             {
-                if (playlistInfo.m_playNo >= 0)
+                if (entry.m_playNo >= 0)
                 {
-                    serifText += (MenuBookmarkTextLoad.GetText(playlistInfo.m_index >= 2000 ? playlistInfo.m_index : playlistInfo.m_index + 1) + "　");
+                    serifText += (MenuBookmarkTextLoad.GetText(entry.m_index >= 2000 ? entry.m_index : entry.m_index + 1) + "　");
                 }
             }
             m_serifText.text = serifText;

@@ -73,8 +73,8 @@ public class MenuPlaylistItemBase : MonoBehaviour, IPointerDownHandler, IPointer
 
         if (m_isNotDelete == false)
         {
-            float reraceRange = Mathf.Abs(m_swipStartPosition.x - m_swipEndPosition.x);
-            if (reraceRange >= DELETE_SWIP_RANGE)
+            float xMove = Mathf.Abs(m_swipStartPosition.x - m_swipEndPosition.x);
+            if (xMove >= DELETE_SWIP_RANGE)
             {
                 if (m_isDeleteSwipNow == true)
                 {

@@ -67,14 +67,14 @@ public class MenuScene : BaseScene
         bookmarks.AddRange(new List<LocalSaveData.SaveDataBookmarkInfo>(LocalSaveData.m_data.m_systemVoiceInfo));
 
         int playlistCounter = 0;
-        foreach (var p in playlists)
+        foreach (var playlist in playlists)
         {
-            foreach (var playlist in p.m_listPlaylistEntryInfo)
+            foreach (var entry in playlist.m_listPlaylistEntryInfo)
             {
                 bool addListFlag = true;
                 foreach (var bookmark in bookmarks)
                 {
-                    if (playlist.m_index == bookmark.m_index)
+                    if (entry.m_index == bookmark.m_index)
                     {
                         addListFlag = false;
                         break;

@@ -24,8 +24,8 @@ public class UtilityLocalizeText : MonoBehaviour
 		m_text = gameObject.GetComponent<Text>();
 
 		//言語を取得して表示を変える
-		string languaeg_str = LocalSaveData.m_data.m_langauge;
-		var language = (ScenarioManager.LanguageType)System.Enum.Parse(typeof(ScenarioManager.LanguageType), languaeg_str);
+		string languageName = LocalSaveData.m_data.m_langauge;
+		var language = (ScenarioManager.LanguageType)System.Enum.Parse(typeof(ScenarioManager.LanguageType), languageName);
 		//言語を反映
 		SetLungaugeText(language);
     }
