@@ -35,9 +35,9 @@ public class MenuList : MonoBehaviour
         BaseSingleton<MenuManager>.Instance.m_menuOption.gameObject.SetActive(false) ;
         BaseSingleton<MenuManager>.Instance.m_menuUnlock.gameObject.SetActive( false ) ;
 
-        BaseSingleton<Fotter>.Instance.SetImage( 1, Fotter.EnumUIType.Play ) ;
-        BaseSingleton<Fotter>.Instance.SetImage( 2, Fotter.EnumUIType.Edit ) ;
-        BaseSingleton<Fotter>.Instance.SetImage( 3, Fotter.EnumUIType.Tweet ) ;
+        BaseSingleton<Fotter>.Instance.SetImage( Fotter.EnumFotterButtonType.Rewind, Fotter.EnumUIType.Play ) ;
+        BaseSingleton<Fotter>.Instance.SetImage( Fotter.EnumFotterButtonType.Skip, Fotter.EnumUIType.Edit ) ;
+        BaseSingleton<Fotter>.Instance.SetImage( Fotter.EnumFotterButtonType.Center, Fotter.EnumUIType.Tweet ) ;
 
         //プレイリスト再生中に戻った時の対策
         BaseSingleton<Fotter>.Instance.SetEvent( BaseSingleton<MenuManager>.Instance.m_menuPlaylist.StopPlaylist, null, null, null, true );

@@ -78,10 +78,10 @@ public class MenuListButtonBase : MonoBehaviour
     IEnumerator FadeOut()
     {
         //フッターを通常の表示に戻す
-		BaseSingleton<Fotter>.Instance.SetImage( 0, Fotter.EnumUIType.Back ) ;
-        BaseSingleton<Fotter>.Instance.SetImage( 1, Fotter.EnumUIType.Rewind ) ;
-        BaseSingleton<Fotter>.Instance.SetImage( 2, Fotter.EnumUIType.Skip ) ;
-        BaseSingleton<Fotter>.Instance.SetImage( 3, Fotter.EnumUIType.BookmarkOff ) ;
+		BaseSingleton<Fotter>.Instance.SetImage( Fotter.EnumFotterButtonType.Back, Fotter.EnumUIType.Back ) ;
+        BaseSingleton<Fotter>.Instance.SetImage( Fotter.EnumFotterButtonType.Rewind, Fotter.EnumUIType.Rewind ) ;
+        BaseSingleton<Fotter>.Instance.SetImage( Fotter.EnumFotterButtonType.Skip, Fotter.EnumUIType.Skip ) ;
+        BaseSingleton<Fotter>.Instance.SetImage( Fotter.EnumFotterButtonType.Center, Fotter.EnumUIType.BookmarkOff ) ;
 
         //戻るボタンでタイトルへ
         BaseSingleton<Fotter>.Instance.SetEvent( () =>

@@ -392,7 +392,7 @@ public class ScenarioEvent : MonoBehaviour
             yield return 0;
         }
 
-        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(ScenarioActionMiniGame.FADE_TIME);
 
         Destroy(BaseSingleton<ScenarioActionManager>.Instance.m_scenarioActionMiniGame.gameObject);
         BaseSingleton<ScenarioManager>.Instance.m_dictionaryFlag[flagName] = BaseSingleton<ScenarioActionManager>.Instance.m_scenarioActionMiniGame.m_isSuccessed ? resultSuccess : resultFailed;

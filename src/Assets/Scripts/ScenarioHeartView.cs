@@ -60,7 +60,7 @@ public class ScenarioHeartView : MonoBehaviour
 			yield return 0;
 		}
 
-		// イン（0）->（ FADE_TIME_MAX ）、アウト（ FADE_TIME_MAX ）->（0）
+		// イン（0）->（ FADE_ALPHA_MAX ）、アウト（ FADE_ALPHA_MAX ）->（0）
 		m_alpha = ( fadeType_ == UtilityFade.FadeType.FADE_IN ) ? FADE_ALPHA_MAX : 0f;
 		m_canvasGroup.alpha = m_alpha;
 	}

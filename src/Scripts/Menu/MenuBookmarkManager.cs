@@ -197,7 +197,7 @@ public class MenuBookmarkManager : MonoBehaviour, IEnhancedScrollerDelegate
         // ソートの切り替えが要求されている
         if (isChange_)
         {
-            m_sortType += (int)EnumBookmarkSortType.Length;
+            m_sortType++;
             if (m_sortType == EnumBookmarkSortType.Index)
             {
                 m_sortType = EnumBookmarkSortType.Date;
@@ -207,10 +207,10 @@ public class MenuBookmarkManager : MonoBehaviour, IEnhancedScrollerDelegate
         // ソートタイプで表示する
         switch (m_sortType)
         {
-            case EnumBookmarkSortType.Date: BaseSingleton<Fotter>.Instance.SetImage(2, Fotter.EnumUIType.SortRegister); break;
-            case EnumBookmarkSortType.Length: BaseSingleton<Fotter>.Instance.SetImage(2, Fotter.EnumUIType.SortLength); break;
-            case EnumBookmarkSortType.Name: BaseSingleton<Fotter>.Instance.SetImage(2, Fotter.EnumUIType.SortName); break;
-            case EnumBookmarkSortType.Index: BaseSingleton<Fotter>.Instance.SetImage(2, Fotter.EnumUIType.SortIndex); break;
+            case EnumBookmarkSortType.Date: BaseSingleton<Fotter>.Instance.SetImage(Fotter.EnumFotterButtonType.Skip, Fotter.EnumUIType.SortRegister); break;
+            case EnumBookmarkSortType.Length: BaseSingleton<Fotter>.Instance.SetImage(Fotter.EnumFotterButtonType.Skip, Fotter.EnumUIType.SortLength); break;
+            case EnumBookmarkSortType.Name: BaseSingleton<Fotter>.Instance.SetImage(Fotter.EnumFotterButtonType.Skip, Fotter.EnumUIType.SortName); break;
+            case EnumBookmarkSortType.Index: BaseSingleton<Fotter>.Instance.SetImage(Fotter.EnumFotterButtonType.Skip, Fotter.EnumUIType.SortIndex); break;
         }
 
         // データをソートするよ

@@ -47,7 +47,7 @@ public class MenuBookmarkPlayer : MonoBehaviour
         while (BaseSingleton<SoundManager>.Instance.IsNowVoicePlaying())
         {
             // テキスト移動
-            m_textPositionX -= 250.0f * Time.deltaTime;
+            m_textPositionX -= MenuPlaylist.TEXT_ANIAMTION_SPEED * Time.deltaTime;
 
             if (!m_isVoicePlayNow)
             {
@@ -119,7 +119,7 @@ public class MenuBookmarkPlayer : MonoBehaviour
             while (BaseSingleton<SoundManager>.Instance.IsNowVoicePlaying())
             {
                 // テキスト移動
-                m_textPositionX -= 250.0f * Time.deltaTime;
+                m_textPositionX -= MenuPlaylist.TEXT_ANIAMTION_SPEED * Time.deltaTime;
 
                 if (!m_isPlaylistPlayNow)
                 {

@@ -150,7 +150,7 @@ public class MenuPlaylist : MenuListButtonBase
         }
         m_playlistGroup.alpha = m_fadeAlpha = 1.0f;
 
-        fotter.SetImage(2, Fotter.EnumUIType.Edit);
+        fotter.SetImage(Fotter.EnumFotterButtonType.Skip, Fotter.EnumUIType.Edit);
 
         if (BaseSingleton<MenuManager>.Instance.m_menuPlaylist.m_nowSelectPlaylistId >= 0)
         {
@@ -254,7 +254,7 @@ public class MenuPlaylist : MenuListButtonBase
 
     public void StopPlaylist()
     {
-        BaseSingleton<Fotter>.Instance.SetImage(1, Fotter.EnumUIType.Play);
+        BaseSingleton<Fotter>.Instance.SetImage(Fotter.EnumFotterButtonType.Rewind, Fotter.EnumUIType.Play);
 
         m_isPlayPlaylist = false;
 
@@ -272,7 +272,7 @@ public class MenuPlaylist : MenuListButtonBase
         m_isPlayPlaylist = false;
         m_nowPlayPlaylistId = -1;
 
-        BaseSingleton<Fotter>.Instance.SetImage(1, Fotter.EnumUIType.Play);
+        BaseSingleton<Fotter>.Instance.SetImage(Fotter.EnumFotterButtonType.Rewind, Fotter.EnumUIType.Play);
     }
 
     /// <summary>

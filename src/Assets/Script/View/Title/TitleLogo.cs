@@ -12,9 +12,9 @@ public class TitleLogo : MonoBehaviour
     private float m_alpha;                                  //! 透明度
 
     private void Awake() {
-        m_logoTitle.color = new Color(m_logoTitle.color.r, m_logoTitle.color.g, m_logoTitle.color.b, 0);
-        m_logo125.color = new Color(m_logo125.color.r, m_logo125.color.g, m_logo125.color.b, 0);
-        m_alpha = 0;
+        m_logoTitle.color = new Color(m_logoTitle.color.r, m_logoTitle.color.g, m_logoTitle.color.b, UtilityFade.ALPHA_MIN);
+        m_logo125.color = new Color(m_logo125.color.r, m_logo125.color.g, m_logo125.color.b, UtilityFade.ALPHA_MIN);
+        m_alpha = UtilityFade.ALPHA_MIN;
     }
 
     /// <summary>

@@ -88,7 +88,7 @@ public class TitleStartProduction : MonoBehaviour
     /// <param name="isNoiseUIFade_">ノイズUIもフェードするのか</param>
     private IEnumerator NoiseEffectFade(float noiseFadeTime_, float noiseUIViewTime_, bool isNoiseUIFade_) {
         FadeManager.Instance.Initialize();
-        FadeManager.Instance.SetBGAlpha(0f);
+        FadeManager.Instance.SetBGAlpha(UtilityFade.ALPHA_MIN);
         FadeManager.Instance.gameObject.SetActive(true);
         SoundManager.Instance.LaunchNoiseFadeIn();
         m_alpha = UtilityFade.ALPHA_MIN;
