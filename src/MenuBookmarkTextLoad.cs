@@ -30,8 +30,7 @@ public class MenuBookmarkTextLoad
 	public static void LoadScenarioFile( string filename_ )
 	{
 		//資料の読み込み
-		TextAsset textAssetScenario = new TextAsset();
-		textAssetScenario = Resources.Load( "Texts/" + filename_, typeof(TextAsset) ) as TextAsset;
+		TextAsset textAssetScenario = Resources.Load( "Texts/" + filename_, typeof(TextAsset) ) as TextAsset;
 		string[] readText = textAssetScenario.text.Split( '\n' );
 
 		//読み込んだ行

@@ -137,7 +137,7 @@ public class MenuListButtonBase : MonoBehaviour
             if( i != m_index )
             {
                 BaseSingleton<MenuManager>.Instance.m_menuList.m_listGroup[ i ].alpha = m_alpha ;
-                BaseSingleton<MenuManager>.Instance.m_menuList.m_listGroup[ i ].blocksRaycasts = ( fadeType_ == UtilityFade.FadeType.FADE_IN ) ? true : false ;
+                BaseSingleton<MenuManager>.Instance.m_menuList.m_listGroup[ i ].blocksRaycasts = fadeType_ == UtilityFade.FadeType.FADE_IN ;
             }
         }
 

@@ -109,8 +109,7 @@ public class ScenarioManager : BaseSingleton<ScenarioManager>
 
 	public void LoadScenarioFile( string filename_ )
 	{
-		TextAsset textAsset = new TextAsset();
-		textAsset = Resources.Load( "Texts/" + filename_, typeof( TextAsset ) ) as TextAsset;
+		TextAsset textAsset = Resources.Load( "Texts/" + filename_, typeof( TextAsset ) ) as TextAsset;
 		// 改行でテキストを区切ってリストに追加
 		string[] list = textAsset.text.Split( '\n' );
 

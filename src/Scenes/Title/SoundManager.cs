@@ -437,16 +437,16 @@ public class SoundManager : BaseSingleton<SoundManager>
 	public void Clear()
 	{
 		//SEのオーディオソースのディクショナリー初期化
-		foreach (var obj in m_parentSe.transform)
+		foreach (Transform child in m_parentSe.transform)
 		{
-			Destroy(((Transform)obj).gameObject);
+			Destroy(child.gameObject);
 		}
 		m_dicSeAudio.Clear();
 
 		//ボイスのオーディオソースのリスト初期化
-		foreach (var obj in m_parentVoice.transform)
+		foreach (Transform child in m_parentVoice.transform)
 		{
-			Destroy(((Transform)obj).gameObject);
+			Destroy(child.gameObject);
 		}
 		m_listVoiceAudio.Clear();
 	}
